@@ -1,0 +1,193 @@
+using AuLottery.Maui.Services;
+using AuLottery.Maui.Views;
+using AuLottery.Maui.Views.CommonControl;
+using Plugin.Maui.AppRating;
+using AuLottery.Maui.Views.MainResult;
+using CommunityToolkit.Maui.Converters;
+using CommunityToolkit.Maui.Media;
+using CommunityToolkit.Mvvm.Input;
+using MetroLog.Maui;
+using Mopups.Pages;
+using Mopups.Services;
+using System.Diagnostics.CodeAnalysis;
+using System.Text.Json;
+using System.Timers;
+namespace AuLottery.Maui.ViewModels;
+public partial class MainPageViewModel : BaseVM
+{
+    #region  CTOR
+
+    private async Task LoaderViews(int value)
+    {
+        if (LotteryDV.Count > 0 && LotteryDV.Count - 1 >= value)
+        {
+            var dt = LotteryDV[value].GetType();
+
+            if (dt == typeof(CustomLazyView<OzLottoContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<OzLottoContentView> v1
+                 && !v1.HasLazyViewLoaded)
+                {
+                    await v1.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<PowerballContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<PowerballContentView> v2
+                && !v2.HasLazyViewLoaded)
+                {
+                    await v2.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<SaturdayLottoContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<SaturdayLottoContentView> v3
+                 && !v3.HasLazyViewLoaded)
+                {
+                    await v3.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<MondayLottoContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<MondayLottoContentView> v4
+                 && !v4.HasLazyViewLoaded)
+                {
+                    await v4.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<WednesdayLottoContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<WednesdayLottoContentView> v5
+                && !v5.HasLazyViewLoaded)
+                {
+                    await v5.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<MillionaireMedleyContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<MillionaireMedleyContentView> v6
+                 && !v6.HasLazyViewLoaded)
+                {
+                    await v6.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<SetForLifeContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<SetForLifeContentView> v7
+                && !v7.HasLazyViewLoaded)
+                {
+                    await v7.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<Cash3ContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<Cash3ContentView> v8
+                && !v8.HasLazyViewLoaded)
+                {
+                    await v8.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<Super66ContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<Super66ContentView> v9
+                 && !v9.HasLazyViewLoaded)
+                {
+                    await v9.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+            else if (dt == typeof(CustomLazyView<LottoStrikeContentView>))
+            {
+                if (LotteryDV[value] is CustomLazyView<LottoStrikeContentView> v10
+                 && !v10.HasLazyViewLoaded)
+                {
+                    await v10.LoadViewAsync().ConfigureAwait(false);
+                }
+            }
+        }
+    }
+    #endregion
+
+
+    #region - Commands -
+
+    [RelayCommand]
+    private async Task Info()
+	{
+		//if is busy
+		if (IsBusy)
+			return;
+		try
+		{
+			IsBusy = true;
+            var firstPage = new popAppInfoPage(AppRating);
+            await MopupService.Instance.PushAsync(firstPage, true);
+        }
+		catch (Exception ex)
+		{
+            await Util.HandleError(ex, "info");
+        }
+		finally
+		{
+			IsBusy = false;
+		}
+	}
+
+    [RelayCommand]
+    private async Task RateAppTimer()
+    {
+        RateTimer.Interval = 5000;
+        RateTimer.Elapsed += AppRateTimer_Elapsed;
+
+        if (!Preferences.Get(PreferencesConstants.ApplicationDoNotVote.ToString(), false)
+        || !Preferences.Get(PreferencesConstants.ApplicationRated.ToString(), false))
+        {
+            RateTimer.Start();
+        }
+        else
+        {
+            RateTimer.Stop();
+        }
+    }
+
+    private void AppRateTimer_Elapsed(object? sender, ElapsedEventArgs e)
+    {
+        if (IsBusy)
+        {
+            return;
+        }
+        try
+        {
+            RateTimer.Stop();
+
+            var isDoNotVote = Preferences.Get(PreferencesConstants.ApplicationDoNotVote.ToString(), false);
+            var isVoted = Preferences.Get(PreferencesConstants.ApplicationRated.ToString(), false);
+
+            if (!isDoNotVote && !isVoted)
+            {
+                if (Preferences.Get(PreferencesConstants.ApplicationRateCounter.ToString(), 0) >= 8)
+                {
+                    Application.Current!.Dispatcher.Dispatch(async () => await ShowRatingPage().ConfigureAwait(false));
+                }
+                else
+                {
+                    int val = Preferences.Get(PreferencesConstants.ApplicationRateCounter.ToString(), 1);
+                    val++;
+
+                    Preferences.Set(PreferencesConstants.ApplicationRateCounter.ToString(), val);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Util.HandleError(ex).ConfigureAwait(false);
+        }
+    }
+
+    [RelayCommand]
+    private async Task LoadNextBatchRecords(string lotteryGame)
+    {
+        await LoadMoreItems(lotteryGame);
+    }
+
+}
+    #endregion

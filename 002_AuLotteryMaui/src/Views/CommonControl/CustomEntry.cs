@@ -1,0 +1,8 @@
+namespace AuLottery.Maui.Views.CommonControl;
+
+public class CustomEntry : Entry
+{
+	public CustomEntry()
+	{
+	}
+}

@@ -1,0 +1,21 @@
+#nullable disable
+
+using AuLottery.Maui.ViewModels;
+
+namespace AuLottery.Maui.Views.MainResult;
+
+public partial class LottoStrikeContentView : ContentView
+{
+    public LottoStrikeContentView()
+    {
+        InitializeComponent();
+    }
+
+    private void MoreRecordsButton_Clicked(object sender, EventArgs e)
+    {
+        if (BindingContext is MainPageViewModel vm)
+        {
+            vm.LoadNextBatchRecordsCommand.Execute("LOTTOSTRIKE");
+        }
+    }
+}
