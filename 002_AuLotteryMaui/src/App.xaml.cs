@@ -73,10 +73,12 @@ public partial class App : Microsoft.Maui.Controls.Application
         current.UseRestrictedDataProcessing = true;
         EntryHandler.Mapper.AppendToMapping("CustomEntry", (handler, view) =>
         {
+#if ANDROID
             if (view is CustomEntry)
             {
                 handler.PlatformView.SetBackgroundColor(Colors.Transparent.ToPlatform());
             }
+#endif
         });
         // Initialize first launch main page
         try
@@ -165,7 +167,7 @@ public partial class App : Microsoft.Maui.Controls.Application
     public static List<RegionLottery> SelectedRegionLottery
     {
         get {
-            return LotteryMappingHelper.LotteryInitializer.GetLotteriesByRegion(SelectedRegion);
+            return Helper.LotteryMappingHelper.LotteryInitializer.GetLotteriesByRegion(SelectedRegion);
         }
     }
 

@@ -1,5 +1,3 @@
-using AU_Lottery.Resources;
-using AULottery.NET8.Common.Cryptography;
 using AULottery.NET8.Common.Models;
 using AULottery.NET8.Common.Models.ActivityModel;
 using Microsoft.Extensions.Logging;

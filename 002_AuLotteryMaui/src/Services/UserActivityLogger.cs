@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using AU_Lottery.Resources;
 using AULottery.NET8.Common.Models.ActivityModel;
 
 namespace AuLottery.Maui.Services

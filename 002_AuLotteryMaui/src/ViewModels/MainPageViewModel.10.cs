@@ -4,20 +4,15 @@ using AULottery.NET8.Common.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Media;
-using AuLottery.Maui.Response;
 
 using Newtonsoft.Json.Linq;
 using Plugin.FirebasePushNotifications.Platforms;
 using PNCommon = Plugin.FirebasePushNotifications;
-using CommunityToolkit.Maui.Storage;
 using AuLottery.Maui.Services;
 using Microsoft.Maui.ApplicationModel;
-using Sharpnado.CollectionView.Maui;
 using Plugin.Maui.Audio;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
-using AuLottery.Maui.Popup;
-using CommunityToolkit.Maui.Core.Extensions;
 using AuLottery.Maui.ViewModels;
 
 namespace AuLottery.Maui.ViewModels;

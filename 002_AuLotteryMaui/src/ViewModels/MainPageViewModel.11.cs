@@ -27,12 +27,23 @@ namespace AuLottery.Maui.ViewModels
             }
         }
 
+        /// <summary>
+        /// The tab's game becomes the current one: the countdown follows its next draw.
+        /// </summary>
+        void NextDrawUpdate(ImageButton tabButton)
+        {
+            _ = setupviewmodelforcurrentlotterygame(tabButton);
+            CurrentLotteryGame_NextDrawDate_RemainingTimeSpan = RemainingTime(CurrentLotteryGame_NextDrawDate);
+            OnImageButtonChanged(tabButton);
+        }
+
+        [RelayCommand]
         async Task ShowAnnouncementPopup()
         {
             try
             {
                 if (Announcement != null)
-                    MainThread.BeginInvokeOnMainThread(ShowAnnouncementPopupOnMainThread);
+                    MainThread.BeginInvokeOnMainThread(PushAnnouncementPopup);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,5 @@
 using System.Net;
 using PlatformView = Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific.Application;
-using SkiaSharp.Views.Maui.Controls;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;

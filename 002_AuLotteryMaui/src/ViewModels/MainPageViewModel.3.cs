@@ -1,5 +1,4 @@
 using AULottery.NET8.Common.Models;
-using AuLottery.Maui.Events;
 using AuLottery.Maui.Services;
 using AuLottery.Maui.Views;
 using AuLottery.Maui.Resources.Languages;

@@ -12,11 +12,9 @@ using Preferences=Microsoft.Maui.Storage.Preferences;
 using appVersionInfo = AuLottery.Maui.Views.appVersionPopup;
 #endif
 using AuLottery.Maui.Services;
-using AuLottery.Maui.Repositories;
 using AuLottery.Maui.Helper;
 using Microsoft.Maui.ApplicationModel;
 using AuLottery.Maui.Helper.LotteryMappingHelper;
-using AULottery.NET8.Common.Services;
 using AuLottery.Maui.Views;
 using AuLottery.Maui.Views.MainResult;
 

@@ -4,7 +4,6 @@ using AuLottery.Maui.Views.CommonControl;
 using Plugin.Maui.AppRating;
 using AuLottery.Maui.Views.MainResult;
 using CommunityToolkit.Maui.Converters;
-using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Mvvm.Input;
 using MetroLog.Maui;
 using Mopups.Pages;

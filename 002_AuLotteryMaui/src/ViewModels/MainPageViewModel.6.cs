@@ -1,16 +1,9 @@
 using AULottery.NET8.Common.Models;
-using AuLottery.Maui.Base;
-using AuLottery.Maui.Helpers;
 using AuLottery.Maui.Services;
 using CommunityToolkit.Mvvm.Input;
-using PropertyChanged;
 using Plugin.StoreReview;
-using AULottery.NET8.Common.Responses;
 using AULottery.NET8.Common;
-using AULottery.NET8.Common.Responses.AppDynamicResponse;
 using AuLottery.Maui.Views;
-using Maui.Tabs.Controls;
-using AuLottery.Maui.Tabs;
 using MetroLog.Maui;
 using Plugin.Maui.AppRating;
 using System.Text.Json;

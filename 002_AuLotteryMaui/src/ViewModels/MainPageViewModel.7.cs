@@ -6,9 +6,7 @@ using Plugin.Maui.AppRating;
 using System.Diagnostics.CodeAnalysis;
 using Mopups.Pages;
 using AULottery.NET8.Common.Models;
-using AULottery.NET8.Common.Utilities;
 using Microsoft.Maui.ApplicationModel;
-using AuLottery.Maui.Views.Setting.MainSetting;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Collections.Generic;
 using Microsoft.Maui.Controls;
@@ -20,7 +18,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using System.Threading.Tasks;
-using AuLottery.Maui.Views.ShopGameApp;
 
 namespace AuLottery.Maui.ViewModels
 {

@@ -106,13 +106,13 @@ public partial class MainPageViewModel : BaseVM
 
     [ObservableProperty]
     [NotNull]
-    private ObservableCollection<View> lotteryDV;
+    private ObservableCollection<View> lotteryDV = new ObservableCollection<View>();
 
 
 
     [ObservableProperty]
     [NotNull]
-    private List<ImageButton> imgTabButtons;
+    private List<ImageButton> imgTabButtons = new List<ImageButton>();
 
 
     [ObservableProperty]

@@ -22,7 +22,6 @@ using MvvmHelpers;
 using Newtonsoft.Json;
 using Plugin.Maui.AppRating;
 using Plugin.StoreReview;
-using Maui.Tabs;
 using AuLottery.Maui.Views;
 using AuLottery.Maui.Views.MainResult;
 using Timer = System.Timers.Timer;
@@ -296,37 +295,8 @@ public partial class MainPageViewModel : BaseVM
     [ObservableProperty] private DateTime pOWERBALL_NextDrawDate;
     [ObservableProperty] private DateTime mONDAYLOTTO_NextDrawDate;
     [ObservableProperty] private DateTime wEDNESDAYLOTTO_NextDrawDate;
-    [ObservableProperty] private DateTime sATURDAYLOTTO_NextDrawDate;
-    [ObservableProperty] private DateTime mILLIONAIREMEDLEY_NextDrawDate;
-    [ObservableProperty] private DateTime sETFORLIFE_NextDrawDate;
-    [ObservableProperty] private DateTime sUPER66_NextDrawDate;
-    [ObservableProperty] private DateTime cASH3_NextDrawDate;
-    [ObservableProperty] private DateTime lOTTOSTRIKE_NextDrawDate;
 
     private string currentLotteryGame_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan oZLOTTO_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan pOWERBALL_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan mONDAYLOTTO_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan wEDNESDAYLOTTO_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan sATURDAYLOTTO_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan mILLIONAIREMEDLEY_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan sETFORLIFE_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan sUPER66_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan cASH3_NextDrawDate_RemainingTimeSpan;
-    [ObservableProperty] public TimeSpan lOTTOSTRIKE_NextDrawDate_RemainingTimeSpan;
-    #endregion
-
-    #region Prize Pool Var
-    [ObservableProperty] private string oZLOTTO_PrizeAmount;
-    [ObservableProperty] private string pOWERBALL_PrizeAmount;
-    [ObservableProperty] private string mONDAYLOTTO_PrizeAmount;
-    [ObservableProperty] private string wEDNESDAYLOTTO_PrizeAmount;
-    [ObservableProperty] private string sATURDAYLOTTO_PrizeAmount;
-    [ObservableProperty] private string mILLIONAIREMEDLEY_PrizeAmount;
-    [ObservableProperty] private string sETFORLIFE_PrizeAmount;
-    [ObservableProperty] private string sUPER66_PrizeAmount;
-    [ObservableProperty] private string cASH3_PrizeAmount;
-    [ObservableProperty] private string lOTTOSTRIKE_PrizeAmount;
     #endregion
 
     // Collections
@@ -344,18 +314,10 @@ public partial class MainPageViewModel : BaseVM
 
     private readonly object _timerLock = new object();
 
-    [ObservableProperty]
-    private ObservableCollection<View> lotteryDV = new ObservableCollection<View>();
-
-    [ObservableProperty]
-    private List<ImageButton> imgTabButtons = new List<ImageButton>();
-
     public Timer RateTimer = new Timer();
 
     // Fields
     private bool isLoadingMore = false;
-    [ObservableProperty]
-    private AuLottery.Maui.Models.App_Announcement announcement;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="MainPageViewModel"/> class.
@@ -371,6 +333,7 @@ public partial class MainPageViewModel : BaseVM
             NavigatePageCommand = new Command((sender) => ExecuteNavigatePageCommand(sender));
             GetLatestResultCommand = new Command(async () => await ExecuteGetLatestResultCommand().ConfigureAwait(false));
             RefreshLatestResultCommand = new Command(async () => ExecuteRefreshLatestResultCommand());
+            SetupControlCommand = new Command(async () => await ExecuteSetupControlCommand());
         }
         catch (Exception ex)
         {

@@ -11,6 +11,9 @@ namespace AULottery.NET8.Common.Models.ActivityModel
         public static string APP_RESUME = "APP_RESUME";
         public static string APP_SLEEP = "APP_SLEEP";
         public static string ADV_CLICK = "ADV_CLICK";
+        public static string ADV_IMPRESSION = "ADV_IMPRESSION";
+        public static string ADV_OPEN = "ADV_OPEN";
+        public static string ADV_CLOSE = "ADV_CLOSE";
         public static string APP_HISTORY_SEARCH = "APP_HISTORY_SEARCH";
         public static string APP_FD_NUMBER_SEARCH = "APP_FD_NUMBER_SEARCH";
         public static string APP_TOTO_NUMBER_SEARCH = "APP_TOTO_NUMBER_SEARCH";

@@ -7,7 +7,7 @@ using Plugin.FirebasePushNotifications.Platforms.Channels;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http.Headers;
-using static AULottery.NET8.Common.Models.ActivityModel;
+using AULottery.NET8.Common.Models.ActivityModel;
 using Plugin.Maui.Audio;
 using AuLottery.Maui.Platforms.Notifications;
 using AuLottery.Maui.Models.PushNotificationModel;

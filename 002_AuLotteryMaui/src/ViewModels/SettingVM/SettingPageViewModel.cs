@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using AuLottery.Maui.Services;
 using AuLottery.Maui.Models;
 
-using CommunityToolkit.Maui.Core.Extensions;
 using AuLottery.Maui.Resources.Languages;
 using AuLottery.Maui.Platforms.Notifications;
 using AuLottery.Maui.Models.PushNotificationModel;

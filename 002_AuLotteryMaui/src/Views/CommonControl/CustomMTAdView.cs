@@ -1,4 +1,3 @@
-using AuLottery.Maui.Extensions;
 using AuLottery.Maui.Services;
 using Plugin.MauiMTAdmob.Controls;
 using Plugin.MauiMTAdmob.Extra;

@@ -1,9 +1,9 @@
+#if ANDROID
 using Android.Content;
-using AuLottery.Maui.Controls;
-using AuLottery.Maui.Services;
 using Plugin.Maui.AppRating.Platforms.Android;
+#endif
+using AuLottery.Maui.Services;
 using Plugin.MauiMTAdmob.Controls;
-using Sharpnado.Tabs;
 using System;
 using System.Threading.Tasks;
 

@@ -1,7 +1,5 @@
 using AuLottery.Maui.ViewModels;
-using CommunityToolkit.Maui.Markup;
 using SkiaSharp.Extended.UI.Controls;
-using SkiaSharp.Views.Maui.Controls;
 
 namespace AuLottery.Maui.Views.MainResult;
 

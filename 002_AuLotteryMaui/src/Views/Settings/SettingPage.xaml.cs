@@ -1,5 +1,4 @@
 using AuLottery.Maui.ViewModels.SettingVM;
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
@@ -33,7 +32,7 @@ public partial class SettingPage : ContentPage
             && !vm.Setforlife && (!vm.Millionairemedley || !vm.Weekdaywindfall)
             && !vm.Super66 && !vm.Cash3 && !vm.Mondaylotto && !vm.Wednesdaylotto && !vm.Lottostrike)
         {
-            await Services.Util.CallSnackBar(Resources.Languages.AppResources.SelectOneLottery);
+            await Services.Util.CallSnackBar(AuLottery.Maui.Resources.Languages.AppResources.SelectOneLottery);
             ((CheckBox)sender).IsChecked = true;
         }   
     }
@@ -45,7 +44,7 @@ public partial class SettingPage : ContentPage
             && !vm.Setforlife && !vm.Millionairemedley && !vm.Weekdaywindfall
             && !vm.Super66 && !vm.Cash3 && !vm.Mondaylotto && !vm.Wednesdaylotto && !vm.Lottostrike)
         {
-            await Services.Util.CallSnackBar(Resources.Languages.AppResources.SelectOneLottery);
+            await Services.Util.CallSnackBar(AuLottery.Maui.Resources.Languages.AppResources.SelectOneLottery);
             ((Switch)sender).IsToggled = true;
         }
     }

@@ -1,13 +1,11 @@
-using ElleRa.Maui.Services;
-using ElleRa.Maui.ViewModels;
-using CommunityToolkit.Maui.Layouts;
+using AuLottery.Maui.Services;
+using AuLottery.Maui.ViewModels;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
 using Plugin.Maui.Audio;
 using Sharpnado.Tabs;
 using System;
 using System.Threading.Tasks;
-using ElleRa.Maui.PopUp.AdmobMediation;
 using static Microsoft.Maui.ApplicationModel.Permissions;
 
 

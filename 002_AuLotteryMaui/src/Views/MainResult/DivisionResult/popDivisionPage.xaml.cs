@@ -2,8 +2,6 @@ using Mopups.Pages;
 using Mopups.Services;
 using Mopups.Animations;
 using AuLottery.Maui.ViewModels;
-using AuLottery.Maui.Models.GameData;
-using AuLottery.Maui.Models.Test;
 using AuLottery.Maui.Services;
 
 namespace AuLottery.Maui.Views.MainResult.DivisionResult;

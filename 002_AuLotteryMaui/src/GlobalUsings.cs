@@ -1,0 +1,3 @@
+global using CommunityToolkit.Mvvm.ComponentModel;
+global using CommunityToolkit.Mvvm.Input;
+global using AuLottery.Maui.Services;
