@@ -4,9 +4,10 @@ namespace AuLottery.Maui
     {
         /// <summary>
         /// The results and app-info server. AULOTTERY_API_URL overrides the default, which is the
-        /// server stand-in on this machine.
+        /// server stand-in on this machine. DataService drops the port of most addresses, so the
+        /// server must listen on the scheme's default port.
         /// </summary>
-        public static readonly string ApiBaseUrl = (Environment.GetEnvironmentVariable("AULOTTERY_API_URL") ?? "http://127.0.0.1:5080").TrimEnd('/');
+        public static readonly string ApiBaseUrl = (Environment.GetEnvironmentVariable("AULOTTERY_API_URL") ?? "http://127.0.0.1").TrimEnd('/');
 
         /// <summary>
         /// Address formats: {0} is the method, e.g. "GetAllLotteriesTopDraw".
