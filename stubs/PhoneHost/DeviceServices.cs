@@ -67,8 +67,12 @@ internal sealed class HostAppInfo : IAppInfo
 /// </summary>
 internal sealed class HostConnectivity : IConnectivity
 {
-    private static readonly IWebProxy OriginalProxy = HttpClient.DefaultProxy;
+    private static readonly IWebProxy OriginalProxy;
     private NetworkAccess _access = NetworkAccess.Internet;
+
+    // Read before the first change: a field initializer alone may run only when the field is
+    // first read, which is after the network was taken away.
+    static HostConnectivity() => OriginalProxy = HttpClient.DefaultProxy;
 
     public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged;
 

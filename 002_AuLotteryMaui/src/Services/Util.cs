@@ -98,14 +98,22 @@ namespace AuLottery.Maui.Services
         }
 
         /// <summary>
-        /// The tabs are built from the stored region: a region that LotteryInitializer does not
-        /// know would give none, so it is replaced by the default region.
+        /// The tabs are built from the stored region and its games that are switched on. A region
+        /// LotteryInitializer does not know is replaced by the default one, and with none of the
+        /// region's games on (Enable refused, then Skip) Oz Lotto, Powerball and Set for Life,
+        /// which every region has, are switched on, so the main page is never empty.
         /// </summary>
         public static Task FailSafeCheck()
         {
             if (LotteryInitializer.GetLotteriesByRegion(App.SelectedRegion).Count == 0)
             {
                 Preferences.Set(PreferencesConstants.SelectedRegion.ToString(), "New South Wales & ACT");
+            }
+            if (!LotteryInitializer.GetLotteriesByRegion(App.SelectedRegion).Any(game => Preferences.Get(game.Id, true)))
+            {
+                Preferences.Set(PreferencesConstants.OZLOTTO.ToString(), true);
+                Preferences.Set(PreferencesConstants.POWERBALL.ToString(), true);
+                Preferences.Set(PreferencesConstants.SETFORLIFE.ToString(), true);
             }
             return Task.CompletedTask;
         }
