@@ -573,9 +573,9 @@ public partial class App : Microsoft.Maui.Controls.Application
         {
             var DeviceToken = Token;
             string? externalIP = null;
-            bool do_not_vote = Preferences.Get("do_not_vote", false);
-            bool application_rated = Preferences.Get("application_rated", false);
-            int application_counter = Preferences.Get("application_counter", 0);
+            bool do_not_vote = Preferences.Get(PreferencesConstants.ApplicationDoNotVote.ToString(), false);
+            bool application_rated = Preferences.Get(PreferencesConstants.ApplicationRated.ToString(), false);
+            int application_counter = Preferences.Get(PreferencesConstants.ApplicationRateCounter.ToString(), 0);
             AppSettings = "Do not vote: " + do_not_vote.ToString() + "| Application Rated: " + application_rated.ToString() + "| Rated Counter: " + application_counter.ToString() + "|";
            
             AppInfoDataService.SaveAccessInfo(new App_Access_Info()

@@ -209,7 +209,7 @@ public sealed class PreferencesStore : IPreferences
         {
             var number = value.GetValueKind() == JsonValueKind.String
                 ? double.Parse(value.GetValue<string>(), CultureInfo.InvariantCulture)
-                : value.GetValue<double>();
+                : double.Parse(value.ToJsonString(), CultureInfo.InvariantCulture);
             result = Convert.ChangeType(number, type, CultureInfo.InvariantCulture);
         }
         else

@@ -25,7 +25,7 @@ namespace AuLottery.Maui.ViewModels.CommonControlVM
             await _appRating.PerformRatingOnStoreAsync("com.peldezo.aulottery");
             // The flag is set only after the store call returns; if that call throws, it stays
             // unset.
-            Preferences.Set("application_rated", true);
+            Preferences.Set(PreferencesConstants.ApplicationRated.ToString(), true);
         }
 
         [RelayCommand]
@@ -37,10 +37,10 @@ namespace AuLottery.Maui.ViewModels.CommonControlVM
             IsBusy = true;
             try
             {
-                // Close sets do_not_vote but clears application_rated, and unlike Remind it leaves
+                // Close sets ApplicationDoNotVote but clears ApplicationRated, and unlike Remind it leaves
                 // the popup open.
-                Preferences.Set("do_not_vote", true);
-                Preferences.Set("application_rated", false);
+                Preferences.Set(PreferencesConstants.ApplicationDoNotVote.ToString(), true);
+                Preferences.Set(PreferencesConstants.ApplicationRated.ToString(), false);
             }         
             catch (Exception ex)
             {
@@ -60,11 +60,11 @@ namespace AuLottery.Maui.ViewModels.CommonControlVM
             IsBusy = true;
             try
             {
-                // Remind resets application_counter to 0 and sets both flags to true before
+                // Remind resets ApplicationRateCounter to 0 and sets both flags to true before
                 // closing.
-                Preferences.Set("application_counter", 0);
-                Preferences.Set("do_not_vote", true);
-                Preferences.Set("application_rated", true);
+                Preferences.Set(PreferencesConstants.ApplicationRateCounter.ToString(), 0);
+                Preferences.Set(PreferencesConstants.ApplicationDoNotVote.ToString(), true);
+                Preferences.Set(PreferencesConstants.ApplicationRated.ToString(), true);
                 await Util.CloseAllPopup();
             }
             catch (Exception ex)
