@@ -19,11 +19,12 @@ public class MTAdView : View
     public event EventHandler? AdsLoaded;
     public event EventHandler? AdsOpened;
 
-    /// <summary>Loads no ad and raises nothing: there is no ad network here.</summary>
+    /// <summary>Loads no ad and raises nothing: there is no ad network here. Prints "[Ads] load &lt;AdsId&gt;".</summary>
     public void LoadAd(string? adsId = null)
     {
         if (!string.IsNullOrEmpty(adsId))
             AdsId = adsId;
+        Console.WriteLine($"[Ads] load {AdsId}");
     }
 
     /// <summary>

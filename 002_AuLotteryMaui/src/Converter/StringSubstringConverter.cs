@@ -35,7 +35,7 @@ namespace AuLottery.Maui.Converter
                 if (length >= 0)
                     return inputString.Substring(startPosition, length);
                 else
-                    return inputString.Substring(startPosition, (inputString.Length + length));
+                    return inputString.Substring(startPosition, (inputString.Length + length - startPosition));
             }
             return inputString;
 

@@ -13,6 +13,9 @@ public class CustomMTAdView : MTAdView
         AdsLoaded += myAds_AdsLoaded;
         AdsFailedToLoad += myAds_AdsFailedToLoad;
         AdsClicked += myAds_AdsClicked;
+        AdsClosed += myAds_AdsClosed;
+        AdsOpened += myAds_AdsOpened;
+        AdsImpression += myAds_AdsImpression;
     }
     private void myAds_AdsClicked(object sender, EventArgs e)
     {
