@@ -1,7 +1,10 @@
 // Stand-in for the Plugin.FirebasePushNotifications package (the push manager): not the real library.
-// Everything is kept in memory with no network. One instance serves all three interfaces.
+// Everything is kept in memory with no network, but the token, which stays on the device (the
+// phone's preferences) as a registration does, so a later start of the app still has it. One
+// instance serves all three interfaces.
 // Deliver*/RefreshToken are the host's and tests' way to play the push service.
 using System.Security.Cryptography;
+using Microsoft.Maui.Storage;
 using Plugin.FirebasePushNotifications.Platforms.Channels;
 
 namespace Plugin.FirebasePushNotifications;
@@ -11,7 +14,7 @@ public class FirebasePushNotificationManager : IFirebasePushNotification, INotif
     private readonly object gate = new();
     private readonly HashSet<string> topics = new(StringComparer.Ordinal);
     private readonly List<NotificationChannelRequest> channels = new();
-    private string? token;
+    private const string TokenKey = "Plugin.FirebasePushNotifications.Token";
 
     public event EventHandler<FirebasePushNotificationTokenEventArgs>? TokenRefreshed;
     public event EventHandler<FirebasePushNotificationDataEventArgs>? NotificationReceived;
@@ -24,10 +27,7 @@ public class FirebasePushNotificationManager : IFirebasePushNotification, INotif
     /// <summary>What RequestPermissionAsync answers (the user's choice in the permission dialog).</summary>
     public bool PermissionGranted { get; set; } = true;
 
-    public string? Token
-    {
-        get { lock (gate) return token; }
-    }
+    public string? Token => Preferences.Default.Get<string?>(TokenKey, null);
 
     public string[] SubscribedTopics
     {
@@ -66,7 +66,7 @@ public class FirebasePushNotificationManager : IFirebasePushNotification, INotif
     /// <summary>Clears the token (no event).</summary>
     public Task UnregisterForPushNotificationsAsync()
     {
-        lock (gate) token = null;
+        Preferences.Default.Remove(TokenKey);
         return Task.CompletedTask;
     }
 
@@ -113,7 +113,7 @@ public class FirebasePushNotificationManager : IFirebasePushNotification, INotif
     public string RefreshToken()
     {
         var newToken = Convert.ToHexString(RandomNumberGenerator.GetBytes(32)).ToLowerInvariant();
-        lock (gate) token = newToken;
+        Preferences.Default.Set(TokenKey, newToken);
         TokenRefreshed?.Invoke(this, new FirebasePushNotificationTokenEventArgs(newToken));
         return newToken;
     }
