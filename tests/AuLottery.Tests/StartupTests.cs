@@ -15,6 +15,16 @@ public class StartupTests : AppTest
     {
     }
 
+    /// <summary>
+    /// Picks the region on the first-launch page and goes on to the notifications page.
+    /// </summary>
+    private async Task ChooseRegionAsync(PhoneHost.Phone phone, string region)
+    {
+        await phone.InvokeAsync(() => phone.Find<Picker>().SelectedItem = region);
+        await phone.TapAsync("Next");
+        Assert.True(await Until(() => phone.CurrentPage is FirstLaunchEnableNotificationPage));
+    }
+
     [Fact]
     public async Task FirstLaunchShowsTheRegionPage()
     {
@@ -88,9 +98,7 @@ public class StartupTests : AppTest
     public async Task EnablingNotificationsSubscribesTheRegionsGamesAndCompletesSetup()
     {
         var phone = await StartAsync();
-        await phone.InvokeAsync(() => phone.Find<Picker>().SelectedItem = "South Australia");
-        await phone.TapAsync("Next");
-        Assert.True(await Until(() => phone.CurrentPage is FirstLaunchEnableNotificationPage));
+        await ChooseRegionAsync(phone, "South Australia");
 
         await phone.TapAsync("Enable");
 
@@ -108,9 +116,7 @@ public class StartupTests : AppTest
     {
         var phone = await StartAsync();
         phone.Push.PermissionGranted = false;
-        await phone.InvokeAsync(() => phone.Find<Picker>().SelectedItem = "Victoria");
-        await phone.TapAsync("Next");
-        Assert.True(await Until(() => phone.CurrentPage is FirstLaunchEnableNotificationPage));
+        await ChooseRegionAsync(phone, "Victoria");
 
         await phone.TapAsync("Enable");
 
@@ -128,9 +134,7 @@ public class StartupTests : AppTest
     public async Task SkipCompletesSetupWithoutNotificationsAndBackReturns()
     {
         var phone = await StartAsync();
-        await phone.InvokeAsync(() => phone.Find<Picker>().SelectedItem = "Victoria");
-        await phone.TapAsync("Next");
-        Assert.True(await Until(() => phone.CurrentPage is FirstLaunchEnableNotificationPage));
+        await ChooseRegionAsync(phone, "Victoria");
 
         await phone.TapAsync("back");
         Assert.True(await Until(() => phone.CurrentPage is FirstLaunchMainPage));
