@@ -433,33 +433,40 @@ public partial class App : Microsoft.Maui.Controls.Application
 
     private async void OnNotificationReceived(object sender, FirebasePushNotificationDataEventArgs e)
     {
-        Logger.LogInformation($"[{DateTime.Now.ToString("dd/MM/yy hh:mm:ss")}] Notification received");
-
-        // Extract data from the notification
-        var notificationData = JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonConvert.SerializeObject(e.Data));
-        if(notificationData == null)
+        try
         {
-            return;
-        }
-        // Get notification content
-        var (body, title) = GetNotificationContent(notificationData);
+            Logger.LogInformation($"[{DateTime.Now.ToString("dd/MM/yy hh:mm:ss")}] Notification received");
 
-        if (!string.IsNullOrEmpty(body) && !string.IsNullOrEmpty(title))
-        {
-            var localise_title = notificationData.ContainsKey("title_zh_cn") ? notificationData["title_zh_cn"] : null;
-            var localise_body = notificationData.ContainsKey("body_zh_cn") ? notificationData["body_zh_cn"] : null;
+            // Extract data from the notification
+            var notificationData = JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonConvert.SerializeObject(e.Data));
+            if(notificationData == null)
+            {
+                return;
+            }
+            // Get notification content
+            var (body, title) = GetNotificationContent(notificationData);
 
-            title = LocalizeNotificationTitle(title, localise_title);
-            body = LocalizeNotificationBody(body, localise_body);
+            if (!string.IsNullOrEmpty(body) && !string.IsNullOrEmpty(title))
+            {
+                var localise_title = notificationData.ContainsKey("title_zh_cn") ? notificationData["title_zh_cn"] : null;
+                var localise_body = notificationData.ContainsKey("body_zh_cn") ? notificationData["body_zh_cn"] : null;
+
+                title = LocalizeNotificationTitle(title, localise_title);
+                body = LocalizeNotificationBody(body, localise_body);
             
-            await HandleNotificationNavigation(title, body, notificationData);
+                await HandleNotificationNavigation(title, body, notificationData);
             
-            // Play notification sound
-            PlayNotificationSound();
+                // Play notification sound
+                PlayNotificationSound();
+            }
+            else
+            {
+                await dialogService.ShowDialogAsync("Notification Received", $"{e}", "OK");
+            }
         }
-        else
+        catch (Exception ex)
         {
-            await dialogService.ShowDialogAsync("Notification Received", $"{e}", "OK");
+            await Util.HandleError(ex, "OnNotificationReceived");
         }
     }
 
@@ -493,7 +500,7 @@ public partial class App : Microsoft.Maui.Controls.Application
 
     async void OnNotificationDeleted(object source, FirebasePushNotificationDataEventArgs e)
     {
-        Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_DELETED.ToString(), e.Data.ToString(),null);
+        Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_DELETED.ToString(), JsonConvert.SerializeObject(e.Data),null);
     }
     
     private (string Content, string Title) GetNotificationContent(Dictionary<string, string> notificationData)

@@ -94,6 +94,22 @@ public class PushNotificationTests : AppTest
     }
 
     [Fact]
+    public async Task ANotificationWithDataThatIsNotTextIsReportedAndTheAppGoesOn()
+    {
+        var phone = await StartWithPushAsync();
+
+        await phone.DeliverNotificationAsync(new Dictionary<string, object>
+        {
+            ["title"] = "Powerball results", ["body"] = "Draw 1597 is out", ["aps"] = new Dictionary<string, object> { ["badge"] = 1 },
+        });
+        await phone.SettleAsync(TimeSpan.FromSeconds(2));
+
+        Assert.Empty(phone.Crashes);
+        await phone.StopAsync();
+        Assert.Contains(Activities("APP_ERROR"), detail => detail.StartsWith("OnNotificationReceived: "));
+    }
+
+    [Fact]
     public async Task AnOpenedNotificationLogsItsGameAndShowsItRefreshed()
     {
         var phone = await StartWithPushAsync();

@@ -153,5 +153,11 @@ public class SettingsTests : AppTest
         Assert.Equal("", phone.Preferences.Get<string>(PreferencesConstants.DeviceToken.ToString(), null));
         Assert.Empty(phone.Push.SubscribedTopics);
         Assert.Equal(new[] { "No", "Yes" }, phone.Alerts.Select(a => a.Answer));
+
+        // Leaving with a game changed stores it but subscribes no topic while push is off.
+        await phone.TapAsync("Cash 3");
+        await phone.TapAsync("Back");
+        Assert.True(await Until(() => phone.CurrentPage is MainPage && phone.Find<ImageButton>("cash3button") != null));
+        Assert.Empty(phone.Push.SubscribedTopics);
     }
 }

@@ -231,6 +231,7 @@ public class SharingAdsFontsConvertersTests : AppTest
         var substring = new StringSubstringConverter();
         string Cut(string parameter) => (string)substring.Convert("20261205", typeof(string), parameter, CultureInfo.CurrentCulture);
         Assert.Equal(new[] { "1205", "2026", "12" }, new[] { Cut("4"), Cut("0,4"), Cut("4,-2") });
+        Assert.Null(substring.Convert(null, typeof(string), "0,4", CultureInfo.CurrentCulture));
 
         var visible = new StringEmptyNullInvisibleControlConverter();
         Assert.Equal(new object[] { false, false, false, true },

@@ -109,6 +109,11 @@ public class StartupTests : AppTest
         Assert.False(phone.Preferences.Get(PreferencesConstants.TATTSLOTTO.ToString(), true));
         Assert.True(phone.Preferences.Get(PreferencesConstants.PushNotification.ToString(), false));
         Assert.True(phone.Preferences.Get(PreferencesConstants.FirstLaunchSetupCompleted.ToString(), false));
+
+        // The setup's own notification handler reports data that is not text instead of crashing.
+        await phone.DeliverNotificationAsync(new Dictionary<string, object> { ["title"] = "Results", ["body"] = "Out", ["aps"] = new[] { 1 } });
+        await phone.SettleAsync(TimeSpan.FromSeconds(2));
+        Assert.Empty(phone.Crashes);
     }
 
     [Fact]

@@ -11,6 +11,8 @@ namespace AuLottery.Maui.Converter
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             string inputString = (string)value;
+            if (inputString == null)
+                return null;
             string[] tmpArray;
             tmpArray = ((string)parameter).Split(',');
             if (tmpArray == null || tmpArray.Length == 0)

@@ -74,9 +74,9 @@ namespace AuLottery.Maui.Services
                 }
                 return null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                App.Logger.LogError(DateTime.Now.ToString() + " Error " + MethodBase.GetCurrentMethod().DeclaringType.Name + " " + MethodBase.GetCurrentMethod().Name + " Get Next Lottery Result is not success");
+                App.Logger.LogError(ex, DateTime.Now.ToString() + " Error " + MethodBase.GetCurrentMethod().DeclaringType.Name + " " + MethodBase.GetCurrentMethod().Name + " Get Next Lottery Result is not success");
                 return null;
             }
         }

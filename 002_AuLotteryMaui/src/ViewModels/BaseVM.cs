@@ -179,7 +179,7 @@ namespace AuLottery.Maui.ViewModels
                     Util.EnsureTempDataDirectory(Constants.ImageRootPath);
                     // The using block closes the stream, so the PNG is fully written before the
                     // share sheet reads it.
-                    using (var stream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write))
+                    using (var stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
                     {
                         await result.CopyToAsync(stream, ScreenshotFormat.Png, 100);
                     };
@@ -220,7 +220,7 @@ namespace AuLottery.Maui.ViewModels
                     var fileName =
                         Path.Combine(Constants.ImageRootPath, AppInfo.Name + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".png");
                     Util.EnsureTempDataDirectory(Constants.ImageRootPath);
-                    using (var stream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write))
+                    using (var stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
                     {
                         await result.CopyToAsync(stream, ScreenshotFormat.Png, 100);
                     };

@@ -221,6 +221,7 @@ public partial class MainPageViewModel : BaseVM
 					}
 					else
 					{
+						ResetAllCollections();
 						await Page.DisplayAlert("Warning", "Unable to retrieve next draw", "Ok");
 					}
 				}

@@ -138,7 +138,7 @@ public partial class MainPageViewModel : BaseVM
         RateTimer.Elapsed += AppRateTimer_Elapsed;
 
         if (!Preferences.Get(PreferencesConstants.ApplicationDoNotVote.ToString(), false)
-        || !Preferences.Get(PreferencesConstants.ApplicationRated.ToString(), false))
+        && !Preferences.Get(PreferencesConstants.ApplicationRated.ToString(), false))
         {
             RateTimer.Start();
         }

@@ -440,7 +440,7 @@ public partial class MainPageViewModel : BaseVM
                 {
                     SelectedViewModelIndex = LotteryDV.IndexOf(match);
                 }
-                _ = MainThread.InvokeOnMainThreadAsync(async () =>
+                await MainThread.InvokeOnMainThreadAsync(async () =>
                 {
                     await Util.OpenLoadingPopup();
                     await GetLatestResult().ConfigureAwait(false);

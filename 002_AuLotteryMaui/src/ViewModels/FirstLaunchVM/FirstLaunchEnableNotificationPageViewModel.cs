@@ -313,27 +313,33 @@ public partial class FirstLaunchEnableNotificationPageViewModel : BaseVM
 
     private async void OnNotificationReceived(object sender, FirebasePushNotificationDataEventArgs e)
     {
-        App.Logger.LogInformation($"[{DateTime.Now.ToString("dd/MM/yy hh:mm:ss")}] Notification received");
-
-        var json = JsonConvert.SerializeObject(e.Data);
-
-        var notificationData = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
-
-        if (notificationData == null) { return; }
-
-        (string body, string title) = GetNotificationContent(notificationData);
-
-        if (!string.IsNullOrEmpty(body) && !string.IsNullOrEmpty(title))
+        try
         {
-            await HandleNotificationNavigation(title, body, notificationData);
+            App.Logger.LogInformation($"[{DateTime.Now.ToString("dd/MM/yy hh:mm:ss")}] Notification received");
 
-            PlayNotificationSound();
+            var json = JsonConvert.SerializeObject(e.Data);
+
+            var notificationData = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
+
+            if (notificationData == null) { return; }
+
+            (string body, string title) = GetNotificationContent(notificationData);
+
+            if (!string.IsNullOrEmpty(body) && !string.IsNullOrEmpty(title))
+            {
+                await HandleNotificationNavigation(title, body, notificationData);
+
+                PlayNotificationSound();
+            }
+            else
+            {
+                await dialogService.ShowDialogAsync("Notification Received", e.ToString(), "OK");
+            }
         }
-        else
+        catch (Exception ex)
         {
-            await dialogService.ShowDialogAsync("Notification Received", e.ToString(), "OK");
+            await Util.HandleError(ex, nameof(OnNotificationReceived));
         }
-
     }
 
     private async void OnNotificationOpened(object sender, FirebasePushNotificationResponseEventArgs e)

@@ -458,8 +458,8 @@ namespace AuLottery.Maui.ViewModels.SettingVM
                 }
                                                 
                 // "UpdateControl" reads as true when the key has never been stored. So topics are
-                // re-synced when push is on or that flag is set.
-                if (PushNotification || Preferences.Get("UpdateControl", true))
+                // re-synced when push is on and that flag is set.
+                if (PushNotification && Preferences.Get("UpdateControl", true))
                 {                    
                     await ExecuteRegisterTagCommand();
                 }                           

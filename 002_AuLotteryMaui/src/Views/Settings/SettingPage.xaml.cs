@@ -28,8 +28,8 @@ public partial class SettingPage : ContentPage
     async void LotteryCheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
     {
         if (!e.Value && !vm.Ozlotto && !vm.Powerball
-            && (!vm.Saturdaylotto || !vm.Saturdayxlotto || !vm.Saturdaygoldlotto || !vm.Tattslotto)
-            && !vm.Setforlife && (!vm.Millionairemedley || !vm.Weekdaywindfall)
+            && (!vm.Saturdaylotto && !vm.Saturdayxlotto && !vm.Saturdaygoldlotto && !vm.Tattslotto)
+            && !vm.Setforlife && (!vm.Millionairemedley && !vm.Weekdaywindfall)
             && !vm.Super66 && !vm.Cash3 && !vm.Mondaylotto && !vm.Wednesdaylotto && !vm.Lottostrike)
         {
             await Services.Util.CallSnackBar(AuLottery.Maui.Resources.Languages.AppResources.SelectOneLottery);
