@@ -18,7 +18,7 @@ log_dir="$(mktemp -d "${TMPDIR:-/tmp}/phonehost.XXXXXX")"
 build() {   # build PROJECT: when it was never built here or a source changed since
   local project=$1 stamp
   stamp="$(dirname "$project")/obj/start.sh.built"
-  if [[ -f $stamp ]] && [[ -z $(find 001_AULotteryNET8Common 002_AuLotteryMaui stubs \
+  if [[ -f $stamp ]] && [[ -z $(find AULottery.NET8.Common AuLottery.Maui stubs \
         \( -name bin -o -name obj \) -prune -o -type f -newer "$stamp" \
         \( -name '*.cs' -o -name '*.xaml' -o -name '*.csproj' -o -name '*.resx' -o -path '*/Raw/*' -o -path '*/data/*' \) \
         -print -quit) ]]; then
