@@ -197,7 +197,7 @@ public partial class App : Microsoft.Maui.Controls.Application
             await InitializeLotteryGameAsync().ConfigureAwait(false);
             await LogAccessInfo();
 
-            await LogUserActivity(UserActivityType.APP_OPEN.ToString());
+            await LogUserActivity(UserActivityType.APP_OPEN);
 
         }
         catch (Exception ex)
@@ -210,7 +210,7 @@ public partial class App : Microsoft.Maui.Controls.Application
     {
         base.OnResume();
 
-        await LogUserActivity(UserActivityType.APP_RESUME.ToString());
+        await LogUserActivity(UserActivityType.APP_RESUME);
     }
 
     private async Task InitializeLotteryGameAsync()
@@ -396,7 +396,7 @@ public partial class App : Microsoft.Maui.Controls.Application
             Token = firebasePushNotification.Token;
             var deviceToken = Preferences.Get(PreferencesConstants.DeviceToken.ToString(), "");
 
-            Util.LogUserActivity(UserActivityType.APP_TOKEN_UPDATE.ToString(), Token, null);
+            Util.LogUserActivity(UserActivityType.APP_TOKEN_UPDATE, Token, null);
 
             Preferences.Set(PreferencesConstants.DeviceToken.ToString(), Token);
 
@@ -484,7 +484,7 @@ public partial class App : Microsoft.Maui.Controls.Application
                 lottery = lotteryData.Value.ToString();
             }
 
-            Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_TAPPED.ToString(), lottery,null);
+            Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_TAPPED, lottery,null);
 
             WeakReferenceMessenger.Default.Send(new PushNotificationReceived(lottery));
         }
@@ -500,7 +500,7 @@ public partial class App : Microsoft.Maui.Controls.Application
 
     async void OnNotificationDeleted(object source, FirebasePushNotificationDataEventArgs e)
     {
-        Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_DELETED.ToString(), JsonConvert.SerializeObject(e.Data),null);
+        Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_DELETED, JsonConvert.SerializeObject(e.Data),null);
     }
     
     private (string Content, string Title) GetNotificationContent(Dictionary<string, string> notificationData)
@@ -578,7 +578,6 @@ public partial class App : Microsoft.Maui.Controls.Application
 
         try
         {
-            var DeviceToken = Token;
             string? externalIP = null;
             bool do_not_vote = Preferences.Get(PreferencesConstants.ApplicationDoNotVote.ToString(), false);
             bool application_rated = Preferences.Get(PreferencesConstants.ApplicationRated.ToString(), false);
@@ -599,7 +598,7 @@ public partial class App : Microsoft.Maui.Controls.Application
                 DeviceType = DeviceInfo.DeviceType.ToString(),
                 IP = externalIP,
                 Settings = AppSettings,
-                DeviceToken = DeviceToken,
+                DeviceToken = Token,
                 AccessDateTime = DateTime.Now
             });
         }
@@ -612,8 +611,6 @@ public partial class App : Microsoft.Maui.Controls.Application
 
     private async Task LogUserActivity(string activityType)
     {
-        var DeviceToken = Token;
-
         UserActivityLogger.LogActivity(new UserActivity
         {
             DeviceID = DeviceID,
@@ -625,7 +622,7 @@ public partial class App : Microsoft.Maui.Controls.Application
             Version = DeviceInfo.VersionString,
             Platform = DeviceInfo.Platform.ToString(),
             Idiom = DeviceInfo.Idiom.ToString(),
-            DeviceToken = DeviceToken,
+            DeviceToken = Token,
             ActivityDateTime = DateTime.Now,
             ActivityType = activityType,
             Email = null
@@ -635,7 +632,7 @@ public partial class App : Microsoft.Maui.Controls.Application
     protected override async void OnSleep()
     {
         base.OnSleep();
-        await LogUserActivity(UserActivityType.APP_SLEEP.ToString());
+        await LogUserActivity(UserActivityType.APP_SLEEP);
         await UserActivityLogger.ForceFlushActivitiesAsync();
     }
 }

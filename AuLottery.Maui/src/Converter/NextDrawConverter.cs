@@ -22,8 +22,8 @@ namespace AuLottery.Maui.Converter
                 var valueString = value.ToString();
                 if (parameter.ToString() == "jackpot")
                 {
-                    var tmpLines = valueString.Split(Environment.NewLine.ToCharArray()).ToArray();
-                    if (tmpLines.Length > 0 && tmpLines[0].ToString().IndexOf("est") > -1)
+                    var tmpLines = valueString.Split(Environment.NewLine.ToCharArray());
+                    if (tmpLines.Length > 0 && tmpLines[0].IndexOf("est") > -1)
                     {
                         return tmpLines[0].Replace("Next Jackpot: ", "").Replace("est", "").Trim();
                     }
@@ -71,7 +71,7 @@ namespace AuLottery.Maui.Converter
                 }
                 if (parameter.ToString() == "nextdrawdate4d")
                 {
-                    var tmpString = valueString.ToString().Replace("Next Draw: ", "");
+                    var tmpString = valueString.Replace("Next Draw: ", "");
                     string[] formatsToTry = { "ddd, dd MMM yyyy, h.mmtt" };
                     DateTime result;
                     DateTime.TryParseExact(tmpString, formatsToTry, CultureInfo.InvariantCulture, DateTimeStyles.None, out result);

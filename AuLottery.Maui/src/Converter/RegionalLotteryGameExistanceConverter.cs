@@ -11,8 +11,7 @@ namespace AuLottery.Maui.Converter
             {
                 if (values[0] is string selectedRegion && parameter is string lotteryGame)
                 {
-                    bool existInRegion = LotteryInitializer.LotteryExistInTheRegion(selectedRegion, lotteryGame);
-                    return existInRegion;
+                    return LotteryInitializer.LotteryExistInTheRegion(selectedRegion, lotteryGame);
                 }
             }
             return false;

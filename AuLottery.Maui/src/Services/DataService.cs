@@ -20,9 +20,7 @@ namespace AuLottery.Maui.Services
         private static HttpClient GetHttpClient()
         {
             HttpClientHandler handler = new HttpClientHandler();
-            HttpClient _httpClient = new HttpClient(handler);
-
-            return _httpClient;
+            return new HttpClient(handler);
         }
 
         public static async Task<ALL_LOTTERIES> GetAllLotteriesTopDraw(AU_Search_Query query)
@@ -37,9 +35,7 @@ namespace AuLottery.Maui.Services
             {
                 string res = await response.Content.ReadAsStringAsync();
 
-                ALL_LOTTERIES result = JsonConvert.DeserializeObject<ALL_LOTTERIES>(res);
-
-                return result;
+                return JsonConvert.DeserializeObject<ALL_LOTTERIES>(res);
             }
             else
             {

@@ -43,8 +43,7 @@ public partial class MainPageViewModel : BaseVM
             switch (lotteryGame.ToUpper())
             {
                 case "SUPER66":
-                    var result_SUPER66 = await Services.DataService.GetLotteryNextDrawAsync<Super66>("SUPER66", SUPER66s.Count, 5);
-                    super66_Next_Batch = result_SUPER66;
+                    super66_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<Super66>("SUPER66", SUPER66s.Count, 5);
                     if (super66_Next_Batch != null && super66_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -55,8 +54,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "POWERBALL":
-                    var result_POWERBALL = await Services.DataService.GetLotteryNextDrawAsync<PowerBall>("POWERBALL", POWERBALLs.Count, 5);
-                    powerBall_Next_Batch = result_POWERBALL;
+                    powerBall_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<PowerBall>("POWERBALL", POWERBALLs.Count, 5);
                     if (powerBall_Next_Batch != null && powerBall_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -67,8 +65,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "SATURDAYLOTTO":
-                    var result_SATURDAYLOTTO = await Services.DataService.GetLotteryNextDrawAsync<SaturdayLotto>("SATURDAYLOTTO", SATURDAYLOTTOs.Count, 5);
-                    saturdayLotto_Next_Batch = result_SATURDAYLOTTO;
+                    saturdayLotto_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<SaturdayLotto>("SATURDAYLOTTO", SATURDAYLOTTOs.Count, 5);
                     if (saturdayLotto_Next_Batch != null && saturdayLotto_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -79,8 +76,7 @@ public partial class MainPageViewModel : BaseVM
 
                     break;
                 case "MONDAYLOTTO":
-                    var result_MONDAYLOTTO = await Services.DataService.GetLotteryNextDrawAsync<MondayLotto>("MONDAYLOTTO", MONDAYLOTTOs.Count, 5);
-                    mondayLotto_Next_Batch = result_MONDAYLOTTO;
+                    mondayLotto_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<MondayLotto>("MONDAYLOTTO", MONDAYLOTTOs.Count, 5);
                     if (mondayLotto_Next_Batch != null && mondayLotto_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -91,8 +87,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "OZLOTTO":
-                    var result_OZLOTTO = await Services.DataService.GetLotteryNextDrawAsync<OzLotto>("OZLOTTO", OZLOTTOs.Count, 5);
-                    ozLotto_Next_Batch = result_OZLOTTO;
+                    ozLotto_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<OzLotto>("OZLOTTO", OZLOTTOs.Count, 5);
                     if (ozLotto_Next_Batch != null && ozLotto_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -103,8 +98,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "WEDNESDAYLOTTO":
-                    var result_WEDNESDAYLOTTO = await Services.DataService.GetLotteryNextDrawAsync<WednesdayLotto>("WEDNESDAYLOTTO", WEDNESDAYLOTTOs.Count, 5);
-                    wednesdayLotto_Next_Batch = result_WEDNESDAYLOTTO;
+                    wednesdayLotto_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<WednesdayLotto>("WEDNESDAYLOTTO", WEDNESDAYLOTTOs.Count, 5);
                     if (wednesdayLotto_Next_Batch != null && wednesdayLotto_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -116,8 +110,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "MILLIONAIREMEDLEY":
-                    var result_MILLIONAIREMEDLEY = await Services.DataService.GetLotteryNextDrawAsync<MillionaireMedley>("MILLIONAIREMEDLEY", MILLIONAIREMEDLEYs.Count, 5);
-                    millionaireMedley_Next_Batch = result_MILLIONAIREMEDLEY;
+                    millionaireMedley_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<MillionaireMedley>("MILLIONAIREMEDLEY", MILLIONAIREMEDLEYs.Count, 5);
                     if (millionaireMedley_Next_Batch != null && millionaireMedley_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -129,8 +122,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "SETFORLIFE":
-                    var result_SETFORLIFE = await Services.DataService.GetLotteryNextDrawAsync<SetForLife>("SETFORLIFE", SETFORLIFEs.Count, 5);
-                    setForLife_Next_Batch = result_SETFORLIFE;
+                    setForLife_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<SetForLife>("SETFORLIFE", SETFORLIFEs.Count, 5);
                     if (setForLife_Next_Batch != null && setForLife_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -141,8 +133,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "CASH3":
-                    var result_CASH3 = await Services.DataService.GetLotteryNextDrawAsync<Cash3>("CASH3", CASH3s.Count, 5);
-                    cash3_Next_Batch = result_CASH3;
+                    cash3_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<Cash3>("CASH3", CASH3s.Count, 5);
                     if (cash3_Next_Batch != null && cash3_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>
@@ -153,8 +144,7 @@ public partial class MainPageViewModel : BaseVM
                     break;
 
                 case "LOTTOSTRIKE":
-                    var result_LOTTOSTRIKE = await Services.DataService.GetLotteryNextDrawAsync<LottoStrike>("LOTTOSTRIKE", LOTTOSTRIKEs.Count, 5);
-                    lottostrike_Next_Batch = result_LOTTOSTRIKE;
+                    lottostrike_Next_Batch = await Services.DataService.GetLotteryNextDrawAsync<LottoStrike>("LOTTOSTRIKE", LOTTOSTRIKEs.Count, 5);
                     if (lottostrike_Next_Batch != null && lottostrike_Next_Batch.Count > 0)
                     {
                         await MainThread.InvokeOnMainThreadAsync(() =>

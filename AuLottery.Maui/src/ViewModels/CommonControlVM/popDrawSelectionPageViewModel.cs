@@ -95,7 +95,7 @@ namespace AuLottery.Maui.ViewModels.CommonControlVM
             // keeps the device's date settings from changing how the text is read.
             var asDate = DateOnly.ParseExact(date, "dd/MM/yyyy", CultureInfo.InvariantCulture);
             WeakReferenceMessenger.Default.Send<GoToDrawMessage>(new GoToDrawMessage(asDate));
-            Util.LogUserActivity(AULottery.NET8.Common.Models.ActivityModel.UserActivityType.APP_DRAW_DATE_SELECT.ToString(), date, Page.ToString());
+            Util.LogUserActivity(AULottery.NET8.Common.Models.ActivityModel.UserActivityType.APP_DRAW_DATE_SELECT, date, Page.ToString());
             await Util.CloseAllPopup();
         }
     }

@@ -354,7 +354,7 @@ public partial class FirstLaunchEnableNotificationPageViewModel : BaseVM
                 lottery = data.Value.ToString();
             }
 
-            Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_TAPPED.ToString(), lottery);
+            Util.LogUserActivity(UserActivityType.APP_NOTIFICATION_TAPPED, lottery);
 
             WeakReferenceMessenger.Default.Send(new PushNotificationReceived(lottery));
         }
@@ -372,7 +372,7 @@ public partial class FirstLaunchEnableNotificationPageViewModel : BaseVM
             string newToken = firebasePushNotification.Token;
             string oldToken = Preferences.Get(PreferencesConstants.DeviceToken.ToString(), "");
 
-            Util.LogUserActivity(UserActivityType.APP_TOKEN_UPDATE.ToString(), newToken);
+            Util.LogUserActivity(UserActivityType.APP_TOKEN_UPDATE, newToken);
             Preferences.Set(PreferencesConstants.DeviceToken.ToString(), newToken);
         }
         catch (Exception ex)

@@ -42,7 +42,7 @@ public partial class FirstLaunchMainPageViewModel : BaseVM
                     // Vibrate for error indication.
                     for (int i = 0; i < 2; i++)
                     {
-                        Vibration.Default.Vibrate(TimeSpan.FromMilliseconds((double)vibrationDuration));
+                        Vibration.Default.Vibrate(TimeSpan.FromMilliseconds(vibrationDuration));
 
                         // Waiting the pulse length plus the gap (200 + 100 = 300 ms) lets each
                         // pulse end before a 100 ms pause, so the two pulses take about 600 ms.

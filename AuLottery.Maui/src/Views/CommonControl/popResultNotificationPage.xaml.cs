@@ -39,7 +39,7 @@ public partial class popResultNotificationPage : PopupPage
 		{
 			return;
 		}
-		Util.LogUserActivity(AULottery.NET8.Common.Models.ActivityModel.UserActivityType.APP_NOTIFICATION_TAPPED.ToString(), page, null);
+		Util.LogUserActivity(AULottery.NET8.Common.Models.ActivityModel.UserActivityType.APP_NOTIFICATION_TAPPED, page, null);
 		WeakReferenceMessenger.Default.Send<Models.PushNotificationModel.PushNotificationReceived>(new Models.PushNotificationModel.PushNotificationReceived(page));
 	}
 }
