@@ -128,12 +128,12 @@ namespace AuLottery.Maui.Services
             return null;
         }
 
-        public static async Task<List<LotteryWinningInformation>> Get_SportsToto4D_Combination_Winning_History(string c)
+        public static async Task<List<LotteryWinningInformation>> Get_SportsToto4D_Combination_Winning_History(string number)
         {
             HttpClient _httpClient = GetHttpClient();
             _httpClient.DefaultRequestHeaders.Add("ApiKey", Constants.APIKey);
             Uri uri = new Uri(string.Format(AU_URL, "Get_SportsToto4D_Combination_Winning_History"));
-            NameValueCollection query = HttpUtility.ParseQueryString(string.Format("number={0}", c));
+            NameValueCollection query = HttpUtility.ParseQueryString(string.Format("number={0}", number));
             UriBuilder myUrl = new UriBuilder(uri);
             myUrl.Port = -1;
             myUrl.Query = query.ToString();
@@ -153,12 +153,12 @@ namespace AuLottery.Maui.Services
             return null;
         }
 
-        public static async Task<List<LotteryWinningInformation>> Get_Damacai_Combination_Winning_History(string c)
+        public static async Task<List<LotteryWinningInformation>> Get_Damacai_Combination_Winning_History(string number)
         {
             HttpClient _httpClient = GetHttpClient();
             _httpClient.DefaultRequestHeaders.Add("ApiKey", Constants.APIKey);
             Uri uri = new Uri(string.Format(AU_URL, "Get_Damacai_Combination_Winning_History"));
-            NameValueCollection query = HttpUtility.ParseQueryString(string.Format("number={0}", c));
+            NameValueCollection query = HttpUtility.ParseQueryString(string.Format("number={0}", number));
             UriBuilder myUrl = new UriBuilder(uri);
             myUrl.Port = -1;
             myUrl.Query = query.ToString();
@@ -178,12 +178,12 @@ namespace AuLottery.Maui.Services
             return null;
         }
 
-        public static async Task<List<LotteryWinningInformation>> Get_Magnum4D_Combination_Winning_History(string c)
+        public static async Task<List<LotteryWinningInformation>> Get_Magnum4D_Combination_Winning_History(string number)
         {
             HttpClient _httpClient = GetHttpClient();
             _httpClient.DefaultRequestHeaders.Add("ApiKey", Constants.APIKey);
             Uri uri = new Uri(string.Format(AU_URL, "Get_Magnum4D_Combination_Winning_History"));
-            NameValueCollection query = HttpUtility.ParseQueryString(string.Format("number={0}", c));
+            NameValueCollection query = HttpUtility.ParseQueryString(string.Format("number={0}", number));
             UriBuilder myUrl = new UriBuilder(uri);
             myUrl.Port = -1;
             myUrl.Query = query.ToString();

@@ -14,92 +14,92 @@ using System.Timers;
 namespace AuLottery.Maui.ViewModels;
 public partial class MainPageViewModel : BaseVM
 {
-    #region  CTOR
+    #region Lazy Views
 
     private async Task LoaderViews(int value)
     {
         if (LotteryDV.Count > 0 && LotteryDV.Count - 1 >= value)
         {
-            var dt = LotteryDV[value].GetType();
+            var viewType = LotteryDV[value].GetType();
 
-            if (dt == typeof(CustomLazyView<OzLottoContentView>))
+            if (viewType == typeof(CustomLazyView<OzLottoContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<OzLottoContentView> v1
-                 && !v1.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<OzLottoContentView> lazyView
+                 && !lazyView.HasLazyViewLoaded)
                 {
-                    await v1.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<PowerballContentView>))
+            else if (viewType == typeof(CustomLazyView<PowerballContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<PowerballContentView> v2
-                && !v2.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<PowerballContentView> lazyView
+                && !lazyView.HasLazyViewLoaded)
                 {
-                    await v2.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<SaturdayLottoContentView>))
+            else if (viewType == typeof(CustomLazyView<SaturdayLottoContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<SaturdayLottoContentView> v3
-                 && !v3.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<SaturdayLottoContentView> lazyView
+                 && !lazyView.HasLazyViewLoaded)
                 {
-                    await v3.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<MondayLottoContentView>))
+            else if (viewType == typeof(CustomLazyView<MondayLottoContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<MondayLottoContentView> v4
-                 && !v4.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<MondayLottoContentView> lazyView
+                 && !lazyView.HasLazyViewLoaded)
                 {
-                    await v4.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<WednesdayLottoContentView>))
+            else if (viewType == typeof(CustomLazyView<WednesdayLottoContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<WednesdayLottoContentView> v5
-                && !v5.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<WednesdayLottoContentView> lazyView
+                && !lazyView.HasLazyViewLoaded)
                 {
-                    await v5.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<MillionaireMedleyContentView>))
+            else if (viewType == typeof(CustomLazyView<MillionaireMedleyContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<MillionaireMedleyContentView> v6
-                 && !v6.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<MillionaireMedleyContentView> lazyView
+                 && !lazyView.HasLazyViewLoaded)
                 {
-                    await v6.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<SetForLifeContentView>))
+            else if (viewType == typeof(CustomLazyView<SetForLifeContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<SetForLifeContentView> v7
-                && !v7.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<SetForLifeContentView> lazyView
+                && !lazyView.HasLazyViewLoaded)
                 {
-                    await v7.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<Cash3ContentView>))
+            else if (viewType == typeof(CustomLazyView<Cash3ContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<Cash3ContentView> v8
-                && !v8.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<Cash3ContentView> lazyView
+                && !lazyView.HasLazyViewLoaded)
                 {
-                    await v8.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<Super66ContentView>))
+            else if (viewType == typeof(CustomLazyView<Super66ContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<Super66ContentView> v9
-                 && !v9.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<Super66ContentView> lazyView
+                 && !lazyView.HasLazyViewLoaded)
                 {
-                    await v9.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
-            else if (dt == typeof(CustomLazyView<LottoStrikeContentView>))
+            else if (viewType == typeof(CustomLazyView<LottoStrikeContentView>))
             {
-                if (LotteryDV[value] is CustomLazyView<LottoStrikeContentView> v10
-                 && !v10.HasLazyViewLoaded)
+                if (LotteryDV[value] is CustomLazyView<LottoStrikeContentView> lazyView
+                 && !lazyView.HasLazyViewLoaded)
                 {
-                    await v10.LoadViewAsync().ConfigureAwait(false);
+                    await lazyView.LoadViewAsync().ConfigureAwait(false);
                 }
             }
         }
